@@ -526,9 +526,9 @@ public class GameCore : SingletonMono<GameCore>
     }
 
     /// <summary>
-    /// An existing snack's count is replaced, while toy and ice cream counts are added to. A count
-    /// at or below zero removes the entry. An unknown item is appended as the passed object itself,
-    /// and Sausage does nothing.
+    /// An existing entry's count is set to the passed count, for snacks, toys and ice cream alike.
+    /// A count at or below zero removes the entry. An unknown item is appended as the passed object
+    /// itself, and Sausage does nothing.
     /// </summary>
     public void UpdateStockItem(StockItemData data){
         switch (data.Type){
@@ -548,7 +548,7 @@ public class GameCore : SingletonMono<GameCore>
             case ItemType.Toy:
             for (int i = 0; i < ToysStockItems.Count; i++){
                 if (ToysStockItems[i].ItemID == data.ItemID){
-                    ToysStockItems[i].Count += data.Count;
+                    ToysStockItems[i].Count = data.Count;
                     if (ToysStockItems[i].Count <= 0){
                         ToysStockItems.RemoveAt(i);
                     }
@@ -560,7 +560,7 @@ public class GameCore : SingletonMono<GameCore>
             case ItemType.IceCreame:
             for (int i = 0; i < IceCreamStockItems.Count; i++){
                 if (IceCreamStockItems[i].ItemID == data.ItemID){
-                    IceCreamStockItems[i].Count += data.Count;
+                    IceCreamStockItems[i].Count = data.Count;
                     if (IceCreamStockItems[i].Count <= 0)
                     {
                         IceCreamStockItems.RemoveAt(i);

@@ -30,6 +30,25 @@ public class LotteryPanel : MonoEnhanced
     private Vector2 EndPos = Vector2.zero;
     [SerializeField] private RectTransform AnimRect;
 
+    public override void Init()
+    {
+        base.Init();
+        SelfButton.SetClickEvent(OnClickClick);
+        CloseButton.SetClickEvent(OnClickClick);
+        LotteryButton.SetClickEvent(OnClickLottery);
+        ADButton.SetClickEvent(OnClickAD);
+        DialogButton.SetClickEvent(RewardDialog.Hide);
+        LotteryDatas = SingletonMono<DataManager>.Instance.LotteryList;
+        NormalRewards = new List<int>(GameData.LotteryItems1);
+        NormalRewards2 = new List<int>(GameData.LotteryItems2);
+        AdvancedRewards = new List<int>(GameData.LotteryItems3);
+        RareRewards = new List<int>(GameData.LotteryItems4);
+        PriceLabel.text = "价格:" + LotteryPrice;
+        EndPos.y = Screen.height / 2f + AnimRect.sizeDelta.y / 2f;
+        AnimRect.anchoredPosition = EndPos;
+        Disable();
+    }
+
     private void OnEnable()
     {
         DOTweenModuleUI.DOAnchorPos(AnimRect, Vector2.zero, 0.5F);

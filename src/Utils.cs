@@ -165,6 +165,11 @@ public static class Utils
         return ob.GetComponent<T>();
     }
 
+    public static T CreateGameObject<T>(GameObject prefab, Transform parent) where T : MonoBehaviour
+    {
+        return GameObject.Instantiate(prefab, parent).GetComponent<T>();
+    }
+
     public static bool Overlaps(this RectTransform rect1, RectTransform rect2)
     {
         return (rect1.WorldRect()).Overlaps(rect2.WorldRect());

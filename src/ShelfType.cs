@@ -1,0 +1,9 @@
+/// <summary>
+/// Which stock a shelf panel shows.
+/// </summary>
+public enum ShelfType
+{
+    Snacks,
+    Toy,
+    Icecreame
+}
