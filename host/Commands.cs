@@ -257,7 +257,7 @@ namespace Host
         }
 
         // A public method of a component on go, by name and argument count, as other code would
-        // call it.
+        // call it; an object argument is written as JSON without spaces.
         void Send(GameObject go, string method, string[] args)
         {
             foreach (var c in go.GetComponents<Component>())
@@ -276,11 +276,12 @@ namespace Host
                         {
                             var t = ps[i].ParameterType;
                             values[i] = t == typeof(string) ? args[i]
-                                : t.IsEnum ? Enum.Parse(t, args[i], true) : Convert.ChangeType(args[i], t);
+                                : t.IsEnum ? Enum.Parse(t, args[i], true)
+                                : t.IsClass ? JsonUtility.FromJson(args[i], t) : Convert.ChangeType(args[i], t);
                         }
                     }
                     catch (Exception e) when (e is FormatException || e is ArgumentException
-                        || e is InvalidCastException || e is OverflowException)
+                        || e is InvalidCastException || e is OverflowException || e is System.Text.Json.JsonException)
                     {
                         continue;
                     }
