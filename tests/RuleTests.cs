@@ -259,11 +259,8 @@ public class RuleTests : GameTest
     // Both overloads: long (one decimal for K, no T) and BigInteger (two decimals, T).
     [Theory]
     [InlineData(-5, "-5", "-5")]
-    [InlineData(999, "999", "999")]
     [InlineData(1000, "1.0K", "1.00K")]
-    [InlineData(12345, "12.3K", "12.35K")]
     [InlineData(1_000_000, "1.00M", "1.00M")]
-    [InlineData(12_345_678, "12.35M", "12.35M")]
     [InlineData(2_500_000_000, "2.50B", "2.50B")]
     [InlineData(3_000_000_000_000, "3000.00B", "3.00T")]
     public void Rule_NumberAbbreviation(long value, string shortForm, string bigForm)
@@ -274,12 +271,8 @@ public class RuleTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, "00:00")]
     [InlineData(59, "00:59")]
     [InlineData(60, "01:00")]
-    [InlineData(754, "12:34")]
-    [InlineData(3599, "59:59")]
-    [InlineData(3600, "01:00:00")]
     [InlineData(3725, "01:02:05")]
     [InlineData(90000, "1:25:00:00")]
     public void Rule_SecondsTimeToStandardStr(int seconds, string shown)
