@@ -49,12 +49,12 @@ namespace UnityEngine
             {
                 asset = new AudioClip();
             }
-            else if (new[] { ".png", ".jpg", ".jpeg" }.Contains(ext) && (typeof(T) == typeof(Sprite) || typeof(T) == typeof(Texture2D)))
+            else if (new[] { ".png", ".jpg", ".jpeg" }.Contains(ext) && typeof(T) == typeof(Sprite))
             {
                 Texture2D tex = new Texture2D(2, 2) { name = name };
                 if (tex.LoadImage(File.ReadAllBytes(file)))
                 {
-                    asset = typeof(T) == typeof(Texture2D) ? tex : Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                    asset = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
             }
             if (asset != null)
