@@ -54,17 +54,8 @@ namespace DG.Tweening
             return Tween.Make(target, duration, p => target.anchoredPosition = Tween.Lerp(start, endValue, p));
         }
 
-        public static Tweener DOColor(this Text target, Color endValue, float duration)
-        {
-            return DOColor((Graphic)target, endValue, duration);
-        }
-
-        public static Tweener DOColor(this Image target, Color endValue, float duration)
-        {
-            return DOColor((Graphic)target, endValue, duration);
-        }
-
-        private static Tweener DOColor(Graphic target, Color endValue, float duration)
+        // Serves Text and Image alike.
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
             Color start = target.color;
             return Tween.Make(target, duration, p => target.color = Tween.Lerp(start, endValue, p));

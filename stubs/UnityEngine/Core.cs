@@ -16,7 +16,6 @@ namespace UnityEngine
         public static Logger unityLogger { get; } = new Logger();
 
         public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Console.WriteLine(message?.ToString() ?? "Null");
         public static void LogError(object message) => Console.WriteLine(message?.ToString() ?? "Null");
 
         // Counted for Engine.ExceptionCount; printed to standard error.
@@ -107,11 +106,7 @@ namespace UnityEngine
                         foreach (JsonProperty p in doc.RootElement.EnumerateObject())
                         {
                             JsonElement v = p.Value;
-                            if (v.ValueKind == JsonValueKind.String)
-                            {
-                                values[p.Name] = v.GetString();
-                            }
-                            else if (v.ValueKind == JsonValueKind.Number)
+                            if (v.ValueKind == JsonValueKind.Number)
                             {
                                 values[p.Name] = v.TryGetInt32(out int i) && !v.GetRawText().Any(ch => ch == '.' || ch == 'e' || ch == 'E') ? (object)i : v.GetSingle();
                             }

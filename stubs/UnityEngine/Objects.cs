@@ -70,24 +70,12 @@ namespace UnityEngine
         internal bool selfActive = true;
         readonly RectTransform rect;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             rect = new RectTransform();
             Attach(rect);
             Engine.objects.Add(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public string tag { get; set; } = "Untagged";
@@ -211,12 +199,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
 
-        public string tag
-        {
-            get => go.tag;
-            set => go.tag = value;
-        }
-
         public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
@@ -276,10 +258,9 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -299,12 +280,6 @@ namespace UnityEngine
         {
             get => parentT is null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
-        }
-
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
         }
 
         public Vector3 localEulerAngles
@@ -367,23 +342,6 @@ namespace UnityEngine
         }
 
         static float Div(float a, float b) => b == 0 ? a : a / b;
-
-        // Path of child names joined by '/'; inactive children count too.
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t is null)
-                {
-                    return null;
-                }
-            }
-            return t;
-        }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         internal virtual void CopyValues(Transform from)
         {

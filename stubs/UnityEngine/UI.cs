@@ -18,7 +18,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c.Equals(call));
         public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke()
@@ -35,7 +34,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.RemoveAll(c => c.Equals(call));
         public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
@@ -137,22 +135,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-
-        protected override void OnEnable()
-        {
-            if (current == null)
-            {
-                current = this;
-            }
-        }
-
-        protected override void OnDisable()
-        {
-            if (current == this)
-            {
-                current = null;
-            }
-        }
     }
 }
 
