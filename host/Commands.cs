@@ -79,7 +79,7 @@ namespace Host
                     }
                     break;
                 case "slide":
-                    if ((go = Path(w, ref i)) != null && Need(go, out Slider slider))
+                    if ((go = Path(w, ref i)) != null && Need(go, out Slider slider) && Active(go) && Interactable(slider))
                     {
                         float v = float.Parse(w[i]);
                         Engine.Guard(() => slider.value = v);
@@ -98,7 +98,7 @@ namespace Host
                     break;
                 case "drag":
                     GameObject to = null;
-                    if ((go = Path(w, ref i)) != null && (to = Path(w, ref i)) != null)
+                    if ((go = Path(w, ref i)) != null && (to = Path(w, ref i)) != null && Active(go) && Active(to))
                     {
                         Drag(go, to);
                     }
@@ -203,6 +203,25 @@ namespace Host
             return true;
         }
 
+        // Unity's event system reaches only objects active in the hierarchy.
+        bool Active(GameObject go)
+        {
+            if (!go.activeInHierarchy)
+            {
+                output.WriteLine("not active: " + PathOf(go));
+            }
+            return go.activeInHierarchy;
+        }
+
+        bool Interactable(Selectable selectable)
+        {
+            if (!selectable.interactable)
+            {
+                output.WriteLine("not interactable: " + PathOf(selectable.gameObject));
+            }
+            return selectable.interactable;
+        }
+
         static PointerEventData Event(GameObject at, GameObject hit)
         {
             var e = new PointerEventData(EventSystem.current);
@@ -215,7 +234,7 @@ namespace Host
         {
             int i = 1;
             var go = Path(w, ref i);
-            if (go == null)
+            if (go == null || !Active(go))
             {
                 return;
             }
@@ -280,8 +299,8 @@ namespace Host
                                 : t.IsClass ? JsonUtility.FromJson(args[i], t) : Convert.ChangeType(args[i], t);
                         }
                     }
-                    catch (Exception e) when (e is FormatException || e is ArgumentException
-                        || e is InvalidCastException || e is OverflowException || e is System.Text.Json.JsonException)
+                    catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException
+                        || e is OverflowException || e is NotSupportedException || e is System.Text.Json.JsonException)
                     {
                         continue;
                     }

@@ -110,6 +110,8 @@ namespace Host
                 {
                     var grid = Add<ShelfGrid>(gridParent, "ShelfGrid");
                     Field<Image>(grid, "Icon").gameObject.tag = "ShelfGrid";
+                    // The unlock button belongs to the lock, which is all that ShelfGrid shows and hides.
+                    Field<EButton>(grid, "UnlockButton", Field<Image>(grid, "Lock").transform);
                     grids.Add(grid);
                 }
                 Set(shelf, "Grids", grids);

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One achievement row; registers itself with GameCore to receive progress updates. Each level
-/// counts from zero up to its condition and pays its reward when claimed.
+/// One achievement row; registers itself with GameCore to receive progress updates. Progress is a
+/// running total that each level compares with its condition; a level pays its reward when claimed.
 /// </summary>
 public class AchievementItem : MonoBehaviour, IAchievementUpdater
 {
@@ -58,9 +58,7 @@ public class AchievementItem : MonoBehaviour, IAchievementUpdater
         SingletonMono<GameCore>.Instance.AddMoney(Data.Rewards[saveData.Level - 1]);
         mPanel.CreateMoney(FinishButton.transform.position);
         SingletonMono<AudioManager>.Instance.PlaySound(8, Camera.main.transform.position);
-        // The next level counts from zero.
         saveData.Level++;
-        saveData.Progress = 0;
         SingletonMono<GameCore>.Instance.UpdateAchievement(saveData);
         ShowLevel(saveData.Level, saveData.Progress);
     }

@@ -6,11 +6,10 @@ using UnityEngine;
 public class AndroidDemoUtils {
     private static AndroidJavaObject activity;
 
-    /// <summary>
-    /// Intentionally empty.
-    /// </summary>
     public static void ShowView(AndroidJavaObject view)
     {
+        AndroidJavaObject AdViewManager = new AndroidJavaClass("com.qq.e.union.demo.UnionAdViewManager").CallStatic<AndroidJavaObject>("getInstance");
+        AdViewManager.Call("addAdView", GetActivity(), view);
     }
 
     public static void RemoveAdView(AndroidJavaObject view)

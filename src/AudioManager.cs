@@ -64,8 +64,8 @@ public class AudioManager : SingletonMono<AudioManager>
     /// <param name="point">音源位置</param>
     public void PlaySound(int index, Vector3 point)
     {
-        // Indexes out of range are ignored silently.
-        if (index >= Sounds.Count || index < 0)
+        // Indexes out of range are ignored silently, and no effect plays while sound is off.
+        if (!SettingPanel.ENABLE_SOUND || index >= Sounds.Count || index < 0)
         {
             return;
         }
@@ -79,7 +79,7 @@ public class AudioManager : SingletonMono<AudioManager>
     /// <param name="index"></param>
     public void PlaySound(int index)
     {
-        if (index >= Sounds.Count || index < 0)
+        if (!SettingPanel.ENABLE_SOUND || index >= Sounds.Count || index < 0)
         {
             return;
         }

@@ -33,9 +33,6 @@ public class EButton : Button
 
     private void PlayClickSound()
     {
-        if (SettingPanel.ENABLE_SOUND)
-        {
-            SingletonMono<AudioManager>.Instance.PlaySound(0);
-        }
+        SingletonMono<AudioManager>.Instance.PlaySound(0);
     }
 }

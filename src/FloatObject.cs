@@ -40,6 +40,7 @@ public class FloatObject : MonoBehaviour, IPointerEnterHandler
         TotalIncome += count;
 
         Data.Money = TotalIncome;
+        MoneyLabel.text = Utils.NumberAbbreviation(TotalIncome);
 
         gameObject.Show();
     }

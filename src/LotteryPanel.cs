@@ -145,7 +145,7 @@ public class LotteryPanel : MonoEnhanced
 
     private void OnClickAD()
     {
-        ADCallback();
+        SingletonMono<ADManager>.Instance.CallRewardAD(ADCallback);
     }
 
     private void ADCallback()

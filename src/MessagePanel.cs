@@ -40,7 +40,7 @@ public class MessagePanel : MonoEnhanced
 
     private void OnClickAD()
     {
-        OnCallback();
+        SingletonMono<ADManager>.Instance.CallRewardAD(OnCallback);
     }
 
     private void OnDisable()

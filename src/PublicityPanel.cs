@@ -78,7 +78,7 @@ public class PublicityPanel : MonoEnhanced
 
     private void OnClickAD()
     {
-        OnADCallback();
+        SingletonMono<ADManager>.Instance.CallRewardAD(OnADCallback);
     }
 
     private void OnADCallback()

@@ -148,7 +148,7 @@ public class SausagePanel : MonoEnhanced
 
     private void OnClickAD()
     {
-        ADCallback();
+        SingletonMono<ADManager>.Instance.CallRewardAD(ADCallback);
     }
 
     /// <summary>
@@ -187,5 +187,6 @@ public class SausagePanel : MonoEnhanced
         }
         CountLabel.text = "当前数量:"+CurrentCount;
         StockLabel.text = "烤肠库存:"+SingletonMono<GameCore>.Instance.SausageStock.Count;
+        SingletonMono<GameCore>.Instance.SasuageSaveData.Count = CurrentCount;
     }
 }

@@ -137,7 +137,7 @@ public class TaskPanel : MonoEnhanced
         SingletonMono<GameCore>.Instance.TaskSaveDatas.Clear();
         while(TaskItems.Count>0)
         {
-            // Destroyed items are not removed from GameCore.TaskUpdaters here.
+            SingletonMono<GameCore>.Instance.TaskUpdaters.Remove(TaskItems[0]);
             GameObject obj = TaskItems[0].gameObject;
             TaskItems.RemoveAt(0);
             Destroy(obj);

@@ -130,6 +130,10 @@ public class UIManager : MonoEnhanced
         TaskPanel.LoadData();
         SausagePanel.LoadData();
         FloatObjectParent.LoadMoneyData();
+        foreach (ShelfPanel panel in ShelfPanels)
+        {
+            panel.LoadData();
+        }
     }
 
     public List<ShelfMoney> GetIncomeData()

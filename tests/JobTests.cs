@@ -80,7 +80,8 @@ public class JobTests : GameTest
         Assert.Equal(0, Get<AudioSource>("Main Camera").volume);
         Assert.Equal(-40, Get<RectTransform>("Canvas/TopBar").anchoredPosition.y);
         Log.GetStringBuilder().Clear();
-        Run("click Canvas/SettingPanel/CloseButton");
+        Run("click Canvas/SettingPanel/CloseButton", "send Canvas/FloatObjectParent AddIncome 2004 700",
+            "enter Canvas/FloatObjectParent/FloatObject(Clone)[4]");
         Assert.DoesNotContain("[audio]", Log.ToString());
 
         Engine.Reset();
@@ -271,7 +272,7 @@ public class JobTests : GameTest
         Assert.Equal("下架(15)", Label(grids + "/EventButton/Text"));
         Assert.Equal("1001", Get<Image>(grids + "/Icon").sprite.name);
 
-        Run($"click {grids}[5]/UnlockButton");
+        Run($"click {grids}[5]/Lock/UnlockButton");
         Assert.Equal(4500, Core.Money);
         Assert.Equal(1, Core.SnackGrids[4].Status);
         Assert.False(Find(grids + "[5]/Lock").activeSelf);
@@ -292,8 +293,11 @@ public class JobTests : GameTest
         Start();
         Core.SnackGrids[1].ItemID = 1003;
         Core.SnackGrids[1].ItemCount = 2;
-        Run("click Canvas/ShelfButton[3]");
+        Run("wait 2");
+        Engine.Reset();
+        Start();
         Assert.Equal("True", Run($"send {Shelf} OnSell 1003"));
+        Run("click Canvas/ShelfButton[3]");
         Assert.Equal("下架(1)", Label(Shelf + "/Grids/ShelfGrid[2]/EventButton/Text"));
         Assert.Equal("True", Run($"send {Shelf} OnSell 1003"));
         Assert.Equal("False\nFalse", Run($"send {Shelf} OnSell 1003", $"send {Shelf} OnSell 0"));
@@ -313,6 +317,7 @@ public class JobTests : GameTest
         Start(1, 4001);
         Run("send Canvas/FloatObjectParent AddIncome 2004 700", "send Canvas/FloatObjectParent AddIncome 2004 500");
         Assert.True(Find(coin).activeSelf);
+        Assert.Equal("1.2K", Label(coin + "/MoneyLabel"));
         Run("enter " + coin);
         Assert.Equal("6.2K", Label("Canvas/MoneyLabel"));
         Assert.False(Find(coin).activeSelf);
@@ -348,6 +353,11 @@ public class JobTests : GameTest
         Run($"click {grill}/ADButton");
         Run($"click {grill}/RoastButton", "wait 1.1");
         Assert.Equal("当前数量:7 烤肠库存:0 正在烤制:0", Labels(grill, "CountLabel", "StockLabel", "RoastLabel"));
+        Run("wait 2");
+        Engine.Reset();
+        Start();
+        Run("click Canvas/SausageButton");
+        Assert.Equal("当前数量:7", Label(grill + "/CountLabel"));
         NoErrors();
     }
 
@@ -377,6 +387,8 @@ public class JobTests : GameTest
         Assert.Equal(5, Core.TaskSaveDatas.Count);
         Assert.All(Core.TaskSaveDatas, t => Assert.Equal((0, 0), (t.Progress, t.Status)));
         Assert.Equal(5, Children("Canvas/TaskPanel/TaskParent"));
+        Run("send GameCore UpgradeTask LotteryCount 3");
+        Assert.All(Core.TaskSaveDatas, t => Assert.Equal(DataManager.Instance.GetTaskData(t.ID).Type == TaskType.LotteryCount ? 3 : 0, t.Progress));
         NoErrors();
     }
 
@@ -391,7 +403,7 @@ public class JobTests : GameTest
         Assert.Equal("完成", Label(row + "/FinishButton/Text"));
         Run($"click {row}/FinishButton");
         Assert.Equal(15500, Core.Money);
-        Assert.Equal((2, 0), (Core.AchievementSaveDatas[0].Level, Core.AchievementSaveDatas[0].Progress));
+        Assert.Equal((2, 10500), (Core.AchievementSaveDatas[0].Level, Core.AchievementSaveDatas[0].Progress));
         Assert.Equal("腰缠万贯 奖励金钱:2000 未完成", Labels(row, "AchievementName", "Reward", "FinishButton/Text"));
 
         Run("send GameCore UpgradeAchievement PublicityCount 10", $"click {row}[3]/FinishButton");
@@ -399,8 +411,12 @@ public class JobTests : GameTest
         Assert.Equal("已完成", Label(row + "[3]/FinishButton/Text"));
         Assert.False(Get<EButton>(row + "[3]/FinishButton").interactable);
         Run("send GameCore UpgradeAchievement PublicityCount 10", $"click {row}[3]/FinishButton");
-        Assert.Equal((2, 0), (Core.AchievementSaveDatas[2].Level, Core.AchievementSaveDatas[2].Progress));
+        Assert.Equal((2, 10), (Core.AchievementSaveDatas[2].Level, Core.AchievementSaveDatas[2].Progress));
         Assert.Equal(16300, Core.Money);
+
+        // Each level compares the running total with its condition: 5, then 20 draws in all.
+        Run("send GameCore UpgradeAchievement LotteryCount 5", $"click {row}[4]/FinishButton", "send GameCore UpgradeAchievement LotteryCount 15");
+        Assert.Equal("抽奖达人 完成", Labels(row + "[4]", "AchievementName", "FinishButton/Text"));
         NoErrors();
     }
 
@@ -466,15 +482,17 @@ public class JobTests : GameTest
     [Fact]
     public void Job19_AdsRewardReloadBannerAndBannerExample()
     {
+        const string added = "addAdView(com.unity3d.player.UnityPlayer.currentActivity, android.view.View)";
         Start();
         Assert.True(ADManager.RewardADLoaded);
+        Run("click Canvas/PublicityButton");
         Log.GetStringBuilder().Clear();
-        int rewarded = 0;
-        ADManager.Instance.CallRewardAD(() => rewarded++);
+        Run("click Canvas/PublicityPanel/ADButton");
         ADManager.Instance.ShowBannerAD();
-        Assert.Equal(1, rewarded);
-        Assert.Equal(new[] { "[gdt] RewardVideoAd.ShowAD", "[gdt] RewardVideoAd.LoadAd", "[gdt] UnifiedBannerAd.LoadAndShowAd", "[android] new android.view.View()" },
-            Log.ToString().Trim().Split('\n').Select(l => l.Trim()));
+        Assert.Equal("70", Label("Canvas/PopularityLabel"));
+        Assert.Equal(new[] { "[gdt] RewardVideoAd.ShowAD", "[gdt] RewardVideoAd.LoadAd", "[gdt] UnifiedBannerAd.LoadAndShowAd" },
+            Log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[gdt]")));
+        Assert.Contains(added, Log.ToString());
         NoErrors();
 
         Engine.Reset();
@@ -482,7 +500,7 @@ public class JobTests : GameTest
         Log.GetStringBuilder().Clear();
         Run("send Test/BannerExample LoadAndShowBanner", "send Test/BannerExample CloseBannerAdView");
         string log = Log.ToString();
-        foreach (string line in new[] { "[toast] OnAdLoaded", "GDT_UNITY_LOG: OnAdExposured", "[toast] OnAdClosed", "removeAdView(com.unity3d.player.UnityPlayer.currentActivity, android.view.View)" })
+        foreach (string line in new[] { "[toast] OnAdLoaded", "GDT_UNITY_LOG: OnAdExposured", "[toast] OnAdClosed", added, "removeAdView(com.unity3d.player.UnityPlayer.currentActivity, android.view.View)" })
         {
             Assert.Contains(line, log);
         }
@@ -510,7 +528,7 @@ public class JobTests : GameTest
     {
         Scenes.BuildTest();
         Engine.Frame();
-        Run("click Test/button", "slide Test/progressBar 1", "wait 2.6");
+        Run("click Test/button", "send Test/progressBar set_value 1", "wait 2.6");
         Assert.Contains("Double Click", Log.ToString());
         Assert.Contains("100%", Log.ToString());
         Assert.Contains("This is a test message from CoroutineAssistant", Log.ToString());

@@ -147,11 +147,14 @@ public class RuleTests : GameTest
         Assert.Equal(new[] { 4, 5 }, Core.TaskSaveDatas.Select(t => t.Progress));
         Assert.Equal(5400, Core.Money);
 
-        // The lottery achievement climbs its three levels one claim at a time, then stops counting.
+        // The lottery achievement climbs its three levels of running totals one claim at a time,
+        // then stops counting.
         const string row = "Canvas/TaskPanel/AchievementParent/AchievementItem(Clone)[4]";
+        int total = 0;
         foreach (int need in new[] { 5, 20, 50 })
         {
-            Core.UpgradeAchievement(AchievementType.LotteryCount, need - 1);
+            Core.UpgradeAchievement(AchievementType.LotteryCount, need - 1 - total);
+            total = need;
             Assert.False(Get<EButton>(row + "/FinishButton").interactable);
             Core.UpgradeAchievement(AchievementType.LotteryCount, 1);
             Run($"click {row}/FinishButton");
@@ -159,7 +162,7 @@ public class RuleTests : GameTest
         Assert.Equal(5400 + 300 + 1000 + 3000, Core.Money);
         Assert.Equal("抽奖狂人 已完成", Labels(row, "AchievementName", "FinishButton/Text"));
         Core.UpgradeAchievement(AchievementType.LotteryCount, 50);
-        Assert.Equal((4, 0), (Core.AchievementSaveDatas[3].Level, Core.AchievementSaveDatas[3].Progress));
+        Assert.Equal((4, 50), (Core.AchievementSaveDatas[3].Level, Core.AchievementSaveDatas[3].Progress));
         Core.AddMoney(-200);
         Assert.Equal((200, 0), (Core.AchievementSaveDatas[1].Progress, Core.AchievementSaveDatas[2].Progress));
         NoErrors();
