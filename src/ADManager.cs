@@ -60,7 +60,12 @@ public class ADManager : SingletonMono<ADManager>
     /// </summary>
     public void ShowBannerAD()
     {
-        // A new banner is created on every call, replacing the reference to any earlier one.
+        // A new banner is created on every call; any earlier one is closed and its view removed.
+        if (mBannerAD != null)
+        {
+            mBannerAD.CloseAd();
+            AndroidDemoUtils.RemoveAdView(mBannerAD.GetAndroidNativeView());
+        }
         mBannerAD = new UnifiedBannerAd(BannerADID, new AdSize(450, 120));
         mBannerAD.SetListener(new BannerADListener());
         mBannerAD.LoadAndShowAd();

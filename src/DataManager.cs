@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -117,9 +118,7 @@ public class DataManager : SingletonMono<DataManager>
 
             lotteryData.ID = int.Parse(lineDatas[0]);
             lotteryData.Name = lineDatas[1];
-            // float.Parse uses the current culture, so on a locale with a decimal comma a value
-            // like 0.5 does not parse as a half.
-            lotteryData.Probability = float.Parse(lineDatas[2]);
+            lotteryData.Probability = float.Parse(lineDatas[2], CultureInfo.InvariantCulture);
 
             LotteryList.Add(lotteryData);
         }
@@ -137,8 +136,8 @@ public class DataManager : SingletonMono<DataManager>
 
             npdData.NPCID = int.Parse(lineDatas[0]);
             npdData.NPCName = lineDatas[1];
-            npdData.Probability = float.Parse(lineDatas[2]);
-            npdData.BuyProbability = float.Parse(lineDatas[3]);
+            npdData.Probability = float.Parse(lineDatas[2], CultureInfo.InvariantCulture);
+            npdData.BuyProbability = float.Parse(lineDatas[3], CultureInfo.InvariantCulture);
 
             NPCDatas.Add(npdData);
         }
@@ -186,7 +185,7 @@ public class DataManager : SingletonMono<DataManager>
             string[] str5 = lineDatas[7].Split('|');
             for (int i = 0; i < str5.Length; i++)
             {
-                facilityData.ProfitIncome.Add(float.Parse(str5[i]));
+                facilityData.ProfitIncome.Add(float.Parse(str5[i], CultureInfo.InvariantCulture));
             }
             string[] str6 = lineDatas[8].Split('|');
             for (int i = 0; i < str6.Length; i++)
@@ -219,7 +218,7 @@ public class DataManager : SingletonMono<DataManager>
             taskData.TaskName = lineDatas[1];
             taskData.TaskDescription = lineDatas[2];
             taskData.RewardType = (RewardType)int.Parse(lineDatas[3]);
-            taskData.RewardCount = float.Parse(lineDatas[4]);
+            taskData.RewardCount = float.Parse(lineDatas[4], CultureInfo.InvariantCulture);
             taskData.Type = (TaskType)int.Parse(lineDatas[5]);
             taskData.SpecificID = int.Parse(lineDatas[6]);
             taskData.TaskCount = int.Parse(lineDatas[7]);
@@ -299,7 +298,7 @@ public class DataManager : SingletonMono<DataManager>
             buffData.Name = lineDatas[1];
             buffData.Time = int.Parse(lineDatas[2]);
             buffData.Popularity = int.Parse(lineDatas[3]);
-            buffData.Income = float.Parse(lineDatas[4]);
+            buffData.Income = float.Parse(lineDatas[4], CultureInfo.InvariantCulture);
             buffData.Des = lineDatas[5];
             BuffDatas.Add(buffData);
         }

@@ -113,6 +113,7 @@ public class GameCore : SingletonMono<GameCore>
         {
             StreamReader sr = new StreamReader(Application.persistentDataPath + "/data.sav");
             string data = sr.ReadToEnd();
+            sr.Close();
             
             // The loaded lists replace the empty ones from Init. Fields absent from the JSON keep
             // JsonUtility defaults.
@@ -151,7 +152,6 @@ public class GameCore : SingletonMono<GameCore>
             LastDateTime = DateTime.FromBinary(GamingData.LastGameTime);
 
             IsLoad = true;
-            sr.Close();
         }
         else
         {

@@ -191,6 +191,10 @@ public class SaveData
 
         StockSnackItems = new List<StockItemData>();
 
+        StockToyItems = new List<StockItemData>();
+
+        StockIceCreamItems = new List<StockItemData>();
+
         TaskSaveDatas = new List<TaskSaveData>();
 
         AchievementSaveDatas = new List<AchievementSaveData>();

@@ -89,14 +89,19 @@ public class PutGoodsDialog : MonoEnhanced
     // ReSharper disable Unity.PerformanceAnalysis
     private void OnClickPut()
     {
-        // The whole stock count is placed on the shelf through a copy, so the shelf does not share
-        // mData. Count from the input field is not used here.
+        // Nothing is put while the chosen count is 0.
+        if (Count == 0)
+        {
+            return;
+        }
+        // The chosen count is placed on the shelf through a copy, so the shelf does not share
+        // mData.
         var temp = new StockItemData();
         temp.ItemID = mData.ItemID;
-        temp.Count = mData.Count;
+        temp.Count = Count;
         mGrid.PutItemOnShelf(temp);
-        // Storage is emptied only after the shelf holds the copy, then saved.
-        mData.Count = 0;
+        // Storage loses the count only after the shelf holds the copy, then saved.
+        mData.Count -= Count;
         SingletonMono<GameCore>.Instance.UpdateStockItem(mData);
         UIManager.Instance.AddTipMessage("上架成功");
         Disable();

@@ -79,7 +79,8 @@ public class ShelfGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes one unit per sale; callers only sell from slots whose Data is set.
+    /// Removes one unit per sale; callers only sell from slots whose Data is set and that are not
+    /// empty.
     /// </summary>
     public void OnSellItem()
     {
@@ -97,8 +98,8 @@ public class ShelfGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills the slot with the whole stock stack and persists it; the stock entry itself is not
-    /// changed here.
+    /// Fills the slot with the given stack and persists it; the stock entry itself is not changed
+    /// here.
     /// </summary>
     public void PutItemOnShelf(StockItemData data)
     {

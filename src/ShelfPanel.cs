@@ -170,7 +170,7 @@ public class ShelfPanel : MonoEnhanced
         // Sells from the first slot holding the item only; returns false when no slot has it.
         foreach(ShelfGrid grid in Grids)
         {
-            if(grid.Data!=null&&grid.Data.ItemID == id)
+            if(grid.Data!=null&&grid.Data.ItemID == id&&!grid.IsEmpty)
             {
                 FloatParent.AddIncome(FacilityID, grid.Data.ItemSellPrice);
                 grid.OnSellItem();

@@ -101,6 +101,7 @@ public class TaskItem : MonoBehaviour,ITaskUpdater
     {
         // Unregister first so no more updates reach an item about to be destroyed.
         SingletonMono<GameCore>.Instance.TaskUpdaters.Remove(this);
+        FininshButton.interactable = false;
         mPanel.RemoveTaskItem(this);
 
         // Slides the row 700 units left and destroys it when the tween ends.

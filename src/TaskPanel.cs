@@ -142,6 +142,7 @@ public class TaskPanel : MonoEnhanced
             TaskItems.RemoveAt(0);
             Destroy(obj);
         }
+        HideTaskTip();
         DailyTaskData[] tasks = SingletonMono<DataManager>.Instance.GetDailyTasks();
         for (int i = 0; i < tasks.Length; ++i)
         {

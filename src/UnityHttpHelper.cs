@@ -75,17 +75,17 @@ public class UnityHttpHelper : SingletonMono<UnityHttpHelper>
     IEnumerator _UnityHTTPDownload(string url, System.Action<byte[]> callback)
     {
         // Progress is tracked only when both a text and a slider are set; otherwise downloads may
-        // overlap and share downloadRequest.
+        // overlap, and downloadRequest holds the latest one.
         if (mProgressSlider != null && mProgressText != null)
         {
             updateDownloadProgress = true;
         }
 
-        downloadRequest = UnityWebRequest.Get(url);
-        yield return downloadRequest.SendWebRequest();
-        if (downloadRequest.isDone && callback != null)
+        UnityWebRequest request = downloadRequest = UnityWebRequest.Get(url);
+        yield return request.SendWebRequest();
+        if (request.isDone && callback != null)
         {
-            callback(downloadRequest.downloadHandler.data);
+            callback(request.downloadHandler.data);
         }
 
         // The progress UI is released after every download so the next call starts without stale

@@ -113,9 +113,10 @@ public static class Utils
 
             int second = t % 60;
 
-            // The day count is prefixed but hours are not reduced by whole days, e.g. 90000
-            // seconds gives "1:25:00:00".
+            // The day count is prefixed and hours are reduced by whole days, e.g. 90000 seconds
+            // gives "1:01:00:00".
             int day = (hour > 23) ? hour / 24 : 0;
+            hour -= day * 24;
 
             if (day > 0)
             {

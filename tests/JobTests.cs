@@ -266,10 +266,12 @@ public class JobTests : GameTest
         Assert.True(Find(Shelf + "/GoodsDialog").activeSelf);
         Assert.Equal("薯片 售价:15 库存:15", Labels(Shelf + "/GoodsDialog", "NameLabel", "PriceLabel", "StockLabel"));
         Run($"click {Shelf}/GoodsDialog/PutButton");
-        Assert.Equal((1001, 15), (Core.SnackGrids[0].ItemID, Core.SnackGrids[0].ItemCount));
-        Assert.Empty(Core.SnacksStockItems);
-        Assert.Equal(0, Children(Shelf + "/StockParent"));
-        Assert.Equal("下架(15)", Label(grids + "/EventButton/Text"));
+        Assert.Equal((0, true), (Core.SnackGrids[0].ItemID, Find(Shelf + "/GoodsDialog").activeSelf));
+        Run($"type {Shelf}/GoodsDialog/CountInput 10", $"click {Shelf}/GoodsDialog/PutButton");
+        Assert.Equal((1001, 10), (Core.SnackGrids[0].ItemID, Core.SnackGrids[0].ItemCount));
+        Assert.Equal(5, Core.GetStockData(ItemType.Snack, 1001).Count);
+        Assert.Equal(1, Children(Shelf + "/StockParent"));
+        Assert.Equal("下架(10)", Label(grids + "/EventButton/Text"));
         Assert.Equal("1001", Get<Image>(grids + "/Icon").sprite.name);
 
         Run($"click {grids}[5]/Lock/UnlockButton");
@@ -374,7 +376,7 @@ public class JobTests : GameTest
         Assert.Equal(3, Core.TaskSaveDatas[0].Progress);
         Assert.Equal(1, Get<ProgressBar>(Tasks + "/ProgressBar").value);
 
-        Run($"click {Tasks}/FininshButton", $"click {Tasks}[2]/FininshButton");
+        Run($"click {Tasks}/FininshButton", $"click {Tasks}/FininshButton", $"click {Tasks}[2]/FininshButton");
         Assert.Equal(5300, Core.Money);
         Assert.Equal(0.25f, Core.TmpProfit);
         Assert.Equal(new[] { 1, 1, 0 }, Core.TaskSaveDatas.Select(t => t.Status));
@@ -520,6 +522,16 @@ public class JobTests : GameTest
         Assert.Equal("你好, shop", text);
         Assert.Equal(TestServer.Bytes, bytes);
         Assert.Equal("POST application/x-www-form-urlencoded name=%E8%96%AF%E7%89%87&count=3", posted);
+
+        // Two downloads without progress overlap; each callback gets its own body.
+        byte[] slow = null, quick = null;
+        UnityHttpHelper.Instance.UnityHTTPDownload(server.Url + "slow", d => slow = d);
+        UnityHttpHelper.Instance.UnityHTTPDownload(server.Url + "bytes", d => quick = d);
+        TestServer.Until(() => quick != null);
+        server.Gate.Release();
+        TestServer.Until(() => slow != null);
+        Assert.Equal(1000, slow.Length);
+        Assert.Equal(TestServer.Bytes, quick);
         NoErrors();
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -17,7 +18,19 @@ public class RuleTests : GameTest
     [Fact]
     public void Rule_CsvTablesLoadEveryColumn()
     {
-        Start();
+        // Loaded on a device whose locale writes decimals with a comma.
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Start();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        }
         var data = DataManager.Instance;
         Assert.Equal(14, data.ItemList.Count);
         var ice = data.GetItemData(1071);
@@ -277,7 +290,7 @@ public class RuleTests : GameTest
     [InlineData(59, "00:59")]
     [InlineData(60, "01:00")]
     [InlineData(3725, "01:02:05")]
-    [InlineData(90000, "1:25:00:00")]
+    [InlineData(90000, "1:01:00:00")]
     public void Rule_SecondsTimeToStandardStr(int seconds, string shown)
     {
         Assert.Equal(shown, Utils.SecondsTimeToStandardStr(seconds));
