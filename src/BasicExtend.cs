@@ -82,7 +82,7 @@ public static class BasicExtend
     /// <summary>
     /// Falls back to the origin when the object has no GameObject.
     /// </summary>
-    public static Vector3 GetPostion(this MonoBehaviour mono)
+    public static Vector3 GetPosition(this MonoBehaviour mono)
     {
         if (mono.gameObject != null)
         {

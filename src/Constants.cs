@@ -8,11 +8,11 @@ public class Constants {
     //Banner广告
     public static string bannerPosId = "YOUR_BANNER_POS_ID";
     //插屏(非模板渲染)
-    public static string intersititialNoVideoPosId = "YOUR_INTERSTITIAL_NO_VIDEO_POS_ID";
+    public static string interstitialNoVideoPosId = "YOUR_INTERSTITIAL_NO_VIDEO_POS_ID";
     //插屏(模板渲染)
-    public static string intersititialVideoPosId = "YOUR_INTERSTITIAL_VIDEO_POS_ID";
+    public static string interstitialVideoPosId = "YOUR_INTERSTITIAL_VIDEO_POS_ID";
     //插屏全屏
-    public static string intersititialFullScreenVideoPosId = "YOUR_INTERSTITIAL_FULL_SCREEN_VIDEO_POS_ID";
+    public static string interstitialFullScreenVideoPosId = "YOUR_INTERSTITIAL_FULL_SCREEN_VIDEO_POS_ID";
     //激励视频
     public static string rewardVideoPosId = "YOUR_REWARD_VIDEO_POS_ID";
     //原生自定义

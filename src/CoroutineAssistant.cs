@@ -22,9 +22,9 @@ public class CoroutineAssistant : SingletonMono<CoroutineAssistant>
     /// <summary>
     /// 保险起见 额外使用携程的地方使用该函数 重置静态变量
     /// </summary>
-    public override void RemoveIntance()
+    public override void RemoveInstance()
     {
-        base.RemoveIntance();
+        base.RemoveInstance();
 
         // Stops every keyed repeat before the host is destroyed; delayed and counted coroutines
         // end with the destroyed object.

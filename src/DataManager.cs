@@ -132,14 +132,14 @@ public class DataManager : SingletonMono<DataManager>
         foreach (string data in text)
         {
             string[] lineDatas = data.Split(',');
-            NPCData npdData = new NPCData();
+            NPCData npcData = new NPCData();
 
-            npdData.NPCID = int.Parse(lineDatas[0]);
-            npdData.NPCName = lineDatas[1];
-            npdData.Probability = float.Parse(lineDatas[2], CultureInfo.InvariantCulture);
-            npdData.BuyProbability = float.Parse(lineDatas[3], CultureInfo.InvariantCulture);
+            npcData.NPCID = int.Parse(lineDatas[0]);
+            npcData.NPCName = lineDatas[1];
+            npcData.Probability = float.Parse(lineDatas[2], CultureInfo.InvariantCulture);
+            npcData.BuyProbability = float.Parse(lineDatas[3], CultureInfo.InvariantCulture);
 
-            NPCDatas.Add(npdData);
+            NPCDatas.Add(npcData);
         }
     }
 

@@ -20,7 +20,7 @@ public class EButton : Button
         }
     }
 
-    public void AddClickEvnet(UnityAction e)
+    public void AddClickEvent(UnityAction e)
     {
         onClick.AddListener(e);
     }

@@ -12,7 +12,7 @@ public class FacilityUpgradeInfo
 
     public int Price;       // 升级花费
 
-    public int RequriePopularity;   // 需求人气
+    public int RequirePopularity;   // 需求人气
 
     public int Profit;      // 升级加成
 

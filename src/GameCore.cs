@@ -34,7 +34,7 @@ public class GameCore : SingletonMono<GameCore>
     public List<ITaskUpdater> TaskUpdaters;
     public List<IAchievementUpdater> AchievementUpdaters;
 
-    public SasuageData SasuageSaveData;
+    public SausageData SausageSaveData;
     public ArcadeData ArcadeSaveData;
 
     private List<TmpProfit> TmpProfits;
@@ -97,7 +97,7 @@ public class GameCore : SingletonMono<GameCore>
         TmpProfits = new List<TmpProfit>();
         TmpPopularities = new List<TmpPopularity>();
         TaskUpdaters = new List<ITaskUpdater>();
-        SasuageSaveData = new SasuageData();
+        SausageSaveData = new SausageData();
         ArcadeSaveData = new ArcadeData();
         AchievementUpdaters = new List<IAchievementUpdater>();
         BeginGameTime = DateTime.Now;
@@ -144,7 +144,7 @@ public class GameCore : SingletonMono<GameCore>
 
             FacilityLevelInfos = GamingData.FacilityLevelInfos;
 
-            SasuageSaveData = GamingData.SasuageSaveData;
+            SausageSaveData = GamingData.SasuageSaveData;
             ArcadeSaveData = GamingData.ArcadeSaveData;
             SausageStock = GamingData.SausageStockData;
 
@@ -296,7 +296,7 @@ public class GameCore : SingletonMono<GameCore>
         GamingData.TaskSaveDatas = TaskSaveDatas;
         GamingData.FacilityLevelInfos = FacilityLevelInfos;
         GamingData.AchievementSaveDatas = AchievementSaveDatas;
-        GamingData.SasuageSaveData = SasuageSaveData;
+        GamingData.SasuageSaveData = SausageSaveData;
         GamingData.ArcadeSaveData = ArcadeSaveData;
         GamingData.SausageStockData = SausageStock;
         // Shelf income comes from the UI rather than from ShelfMoneyList.
@@ -319,7 +319,7 @@ public class GameCore : SingletonMono<GameCore>
         mTaskPanel = panel;
     }
 
-    public void OnGameBegining(){
+    public void OnGameBeginning(){
         Gaming = true;
     }
 
@@ -768,7 +768,7 @@ public class GameCore : SingletonMono<GameCore>
 
     private void Update()
     {
-        // Nothing ticks until OnGameBegining sets Gaming.
+        // Nothing ticks until OnGameBeginning sets Gaming.
         if (Gaming){
             ArcadeTimer -= Time.deltaTime;
             if (ArcadeTimer <= 0){

@@ -2,18 +2,18 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Slider that raises onCompeletedEvent whenever its value is set at or above maxValue.
+/// Slider that raises onCompletedEvent whenever its value is set at or above maxValue.
 /// </summary>
 public class ProgressBar : Slider
 {
-    public event UnityAction onCompeletedEvent;
+    public event UnityAction onCompletedEvent;
 
     protected override void Set(float input, bool sendCallback = true)
     {
         base.Set(input, sendCallback);
         if (value >= maxValue)
         {
-            onCompeletedEvent?.Invoke();
+            onCompletedEvent?.Invoke();
         }
     }
 }

@@ -56,11 +56,11 @@ public class PutGoodsDialog : MonoEnhanced
 
     private void Awake()
     {
-        // MinusButton uses AddClickEvnet while the others use SetClickEvent.
+        // MinusButton uses AddClickEvent while the others use SetClickEvent.
         CountInput.SetEndEditEvent(OnInputCount);
         PutButton.SetClickEvent(OnClickPut, false);
         AddButton.SetClickEvent(OnClickAdd, false);
-        MinusButton.AddClickEvnet(OnClickMinus);
+        MinusButton.AddClickEvent(OnClickMinus);
         CloseButton.SetClickEvent(Disable,false);
         Disable();
     }

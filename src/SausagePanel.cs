@@ -59,7 +59,7 @@ public class SausagePanel : MonoEnhanced
         DOTweenModuleUI.DOAnchorPos(AnimRect, Vector2.zero, 0.5F);
         StockLabel.text = "烤肠库存:"+SingletonMono<GameCore>.Instance.SausageStock.Count;
         RoastLabel.text = "正在烤制:"+RoastCount;
-        CountLabel.text = "当前数量:"+ SingletonMono<GameCore>.Instance.SasuageSaveData.Count;
+        CountLabel.text = "当前数量:"+ SingletonMono<GameCore>.Instance.SausageSaveData.Count;
     }
 
     private void OnClickClick()
@@ -73,7 +73,7 @@ public class SausagePanel : MonoEnhanced
     /// </summary>
     public void LoadData()
     {
-        CurrentCount =  SingletonMono<GameCore>.Instance.SasuageSaveData.Count;
+        CurrentCount =  SingletonMono<GameCore>.Instance.SausageSaveData.Count;
     }
     
    private void OnClickRoast()
@@ -127,7 +127,7 @@ public class SausagePanel : MonoEnhanced
             CountLabel.text = "当前数量:"+CurrentCount;
             StockLabel.text = "烤肠库存:"+SingletonMono<GameCore>.Instance.SausageStock.Count;
             // 保存烤制数据
-            SingletonMono<GameCore>.Instance.SasuageSaveData.Count = CurrentCount;
+            SingletonMono<GameCore>.Instance.SausageSaveData.Count = CurrentCount;
             Count = 0;
             if (RoastCount > 0)
             {
@@ -162,7 +162,7 @@ public class SausagePanel : MonoEnhanced
         }
 
         CurrentCount--;
-        SingletonMono<GameCore>.Instance.SasuageSaveData.Count = CurrentCount;
+        SingletonMono<GameCore>.Instance.SausageSaveData.Count = CurrentCount;
         CountLabel.text = "当前数量:"+CurrentCount;
         FloatParent.AddIncome(2009, SellPrice);
         SingletonMono<GameCore>.Instance.UpgradeAchievement(AchievementType.SellSausag, 1);
@@ -187,6 +187,6 @@ public class SausagePanel : MonoEnhanced
         }
         CountLabel.text = "当前数量:"+CurrentCount;
         StockLabel.text = "烤肠库存:"+SingletonMono<GameCore>.Instance.SausageStock.Count;
-        SingletonMono<GameCore>.Instance.SasuageSaveData.Count = CurrentCount;
+        SingletonMono<GameCore>.Instance.SausageSaveData.Count = CurrentCount;
     }
 }

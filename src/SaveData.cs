@@ -109,7 +109,7 @@ public class TmpPopularity
 
 [Serializable]
 
-public class SasuageData
+public class SausageData
 {
     public int Count;
 }
@@ -163,7 +163,7 @@ public class SaveData
 
     public StockItemData SausageStockData; // 香肠加工厂物品数据
 
-    public SasuageData SasuageSaveData; // 香肠数据
+    public SausageData SasuageSaveData; // 香肠数据
 
     public ArcadeData ArcadeSaveData; // 街机数据
 

@@ -24,7 +24,7 @@ public class SingletonMono<T> : MonoEnhanced where T : MonoEnhanced
     /// <summary>
     /// Clears only the static reference; the next access creates a fresh object.
     /// </summary>
-    public virtual void RemoveIntance()
+    public virtual void RemoveInstance()
     {
         _instance = default(T);
     }

@@ -17,13 +17,13 @@ public class Test : MonoBehaviour
         // Counts once per second under index 1 and stops itself on the tenth call.
         SingletonMono<CoroutineAssistant>.Instance.StartCoroutineRepeat(1f, Count, 1);
 
-        button.AddClickEvnet(() =>
+        button.AddClickEvent(() =>
         {
             Debug.Log("Double Click");
         });
 
         progressBar.interactable = false;
-        progressBar.onCompeletedEvent += Tesss;
+        progressBar.onCompletedEvent += Tesss;
     }
 
     void Count()
@@ -35,7 +35,7 @@ public class Test : MonoBehaviour
             SingletonMono<CoroutineAssistant>.Instance.StopRepeatCoroutine(1);
             // Stops remaining repeats and destroys the host; a later Instance access makes a new
             // one.
-            SingletonMono<CoroutineAssistant>.Instance.RemoveIntance();
+            SingletonMono<CoroutineAssistant>.Instance.RemoveInstance();
         }
     }
 

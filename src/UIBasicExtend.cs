@@ -38,9 +38,9 @@ public static class UIBasicExtend
     /// <summary>
     /// 设置sprite
     /// </summary>
-    public static void SetSprite(this Image img,Sprite sprte)
+    public static void SetSprite(this Image img,Sprite sprite)
     {
-        img.sprite = sprte;
+        img.sprite = sprite;
     }
 
     /// <summary>

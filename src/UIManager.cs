@@ -88,7 +88,7 @@ public class UIManager : MonoEnhanced
 
         NotchFix();
         SingletonMono<GameCore>.Instance.LoadGame();
-        SingletonMono<GameCore>.Instance.OnGameBegining();
+        SingletonMono<GameCore>.Instance.OnGameBeginning();
         SingletonMono<AudioManager>.Instance.PlayBGM(0);
     }
 

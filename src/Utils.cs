@@ -94,10 +94,10 @@ public static class Utils
         }
         else if (t >= 60 && t < 3600)
         {
-            int mintue = t / 60;
+            int minute = t / 60;
             int second = t % 60;
 
-            sb.Append(mintue.ToString("00"));
+            sb.Append(minute.ToString("00"));
             sb.Append(":");
             sb.Append(second.ToString("00"));
 
@@ -106,10 +106,10 @@ public static class Utils
         else if (t >= 3600)
         {
             // Example: 3725 seconds gives 1 hour, 2 minutes, 5 seconds, written "01:02:05".
-            int mintue = t / 60;
+            int minute = t / 60;
 
-            int hour = mintue / 60;
-            mintue = mintue - hour * 60;
+            int hour = minute / 60;
+            minute = minute - hour * 60;
 
             int second = t % 60;
 
@@ -126,7 +126,7 @@ public static class Utils
 
             sb.AppendFormat("{0:00}", hour);
             sb.Append(":");
-            sb.AppendFormat("{0:00}", mintue);
+            sb.AppendFormat("{0:00}", minute);
             sb.Append(":");
             sb.AppendFormat("{0:00}", second);
 

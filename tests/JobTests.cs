@@ -349,7 +349,7 @@ public class JobTests : GameTest
         Assert.Equal("当前数量:2 烤肠库存:6 正在烤制:0", Labels(grill, "CountLabel", "StockLabel", "RoastLabel"));
 
         Assert.Equal("True", Run($"send {grill} OnSell"));
-        Assert.Equal(1, Core.SasuageSaveData.Count);
+        Assert.Equal(1, Core.SausageSaveData.Count);
         Assert.Equal(20, UIManager.Instance.GetIncomeData()[5].Money);
         Assert.Equal(1, Core.AchievementSaveDatas[4].Progress);
         Run($"click {grill}/ADButton");

@@ -79,7 +79,7 @@ public class RuleTests : GameTest
         Core.OnUpgradeFacility(new FacilityLevelInfo { ID = 2006, Level = 1 });
         Core.UpdateSkinData(new FacilitySkinData { ID = 2006, Index = 1 });
         Core.SausageStock.Count = 12;
-        Core.SasuageSaveData.Count = 3;
+        Core.SausageSaveData.Count = 3;
         Run("send Canvas/FloatObjectParent AddIncome 2005 45");
         Core.SaveGame();
         var before = Saved();
