@@ -335,7 +335,7 @@ public class DataManager : SingletonMono<DataManager>
     /// <summary>
     /// Looks up a buff row by ID.
     /// </summary>
-    public BuffData GetData(int id)
+    public BuffData GetBuffData(int id)
     {
         foreach (BuffData data in BuffDatas)
         {

@@ -33,8 +33,8 @@ public class LotteryPanel : MonoEnhanced
     public override void Init()
     {
         base.Init();
-        SelfButton.SetClickEvent(OnClickClick);
-        CloseButton.SetClickEvent(OnClickClick);
+        SelfButton.SetClickEvent(OnClickClose);
+        CloseButton.SetClickEvent(OnClickClose);
         LotteryButton.SetClickEvent(OnClickLottery);
         ADButton.SetClickEvent(OnClickAD);
         DialogButton.SetClickEvent(RewardDialog.Hide);
@@ -54,7 +54,7 @@ public class LotteryPanel : MonoEnhanced
         DOTweenModuleUI.DOAnchorPos(AnimRect, Vector2.zero, 0.5F);
     }
 
-    private void OnClickClick()
+    private void OnClickClose()
     {
         DOTweenModuleUI.DOAnchorPos(AnimRect, EndPos, 0.5F).OnComplete(Disable);
     }

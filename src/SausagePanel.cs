@@ -43,8 +43,8 @@ public class SausagePanel : MonoEnhanced
     public override void Init()
     {
         base.Init();
-        SelfButton.SetClickEvent(OnClickClick,false);
-        CloseButton.SetClickEvent(OnClickClick,false);
+        SelfButton.SetClickEvent(OnClickClose,false);
+        CloseButton.SetClickEvent(OnClickClose,false);
         RoastButton.SetClickEvent(OnClickRoast,false);
         ADButton.SetClickEvent(OnClickAD,false);
         // Sell price is read once, from item 1088.
@@ -62,7 +62,7 @@ public class SausagePanel : MonoEnhanced
         CountLabel.text = "当前数量:"+ SingletonMono<GameCore>.Instance.SausageSaveData.Count;
     }
 
-    private void OnClickClick()
+    private void OnClickClose()
     {
         DOTweenModuleUI.DOAnchorPos(AnimRect, EndPos, 0.5F).OnComplete(Disable);
     }

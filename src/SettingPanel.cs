@@ -43,7 +43,7 @@ public class SettingPanel : MonoEnhanced
         SoundSwitch.isOn = ENABLE_SOUND;
         MusicSwitch.SetClickEvent(OnSwitchMusic);
         SoundSwitch.SetClickEvent(OnSwitchSound);
-        SelfButton.SetClickEvent(OnClickClick);
+        SelfButton.SetClickEvent(OnClickClose);
         CloseButton.SetClickEvent(Disable);
         // Parks the panel one half-screen plus half its own height above centre, i.e. just off
         // screen; OnEnable slides it back to zero.
@@ -55,7 +55,7 @@ public class SettingPanel : MonoEnhanced
     {
         AnimRect.DOAnchorPos(Vector2.zero, 0.5f);
     }
-    private void OnClickClick()
+    private void OnClickClose()
     {
         AnimRect.DOAnchorPos(EndPos, 0.5f).OnComplete(Disable);
     }

@@ -35,7 +35,7 @@ public class ShelfPanel : MonoEnhanced
     public override void Init()
     {
         base.Init();
-        SelfButton.SetClickEvent(OnClickClick);
+        SelfButton.SetClickEvent(OnClickClose);
         StockItems = new List<StockItem>();
         DragParent = transform;
         // Unlike the other panels this uses the full height, not half, for the off-screen offset.
@@ -50,7 +50,7 @@ public class ShelfPanel : MonoEnhanced
         LoadData();
         RefreshStocks();
     }
-    private void OnClickClick()
+    private void OnClickClose()
     {
         AnimRect.DOAnchorPos(EndPos, 0.5f).OnComplete(Disable);
     }

@@ -119,11 +119,11 @@ public class TaskItem : MonoBehaviour,ITaskUpdater
             case RewardType.TmpBuff1:
                 // The buff rewards take fixed buff records 3001 and 3002; RewardCount only feeds
                 // the reward text.
-                BuffData buff1 = SingletonMono<DataManager>.Instance.GetData(3001);
+                BuffData buff1 = SingletonMono<DataManager>.Instance.GetBuffData(3001);
                 UIManager.Instance.AddBuff(buff1);
                 break;
             case RewardType.TmpBuff2:
-                BuffData buff2 = SingletonMono<DataManager>.Instance.GetData(3002);
+                BuffData buff2 = SingletonMono<DataManager>.Instance.GetBuffData(3002);
                 UIManager.Instance.AddBuff(buff2);
                 break;
         }

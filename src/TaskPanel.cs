@@ -37,7 +37,7 @@ public class TaskPanel : MonoEnhanced
     {
         base.Init();
         
-        SelfButton.SetClickEvent(OnClickClick);
+        SelfButton.SetClickEvent(OnClickClose);
         CloseButton.SetClickEvent(Disable);
         TaskItems = new List<TaskItem>();
         AchievementItems = new List<AchievementItem>();
@@ -101,7 +101,7 @@ public class TaskPanel : MonoEnhanced
     {
         AnimRect.DOAnchorPos(Vector2.zero, 0.5f);
     }
-    private void OnClickClick()
+    private void OnClickClose()
     {
         AnimRect.DOAnchorPos(EndPos, 0.5f).OnComplete(Disable);
     }

@@ -5,7 +5,7 @@ public class Test : MonoBehaviour
 {
     public EButton button;
     public ProgressBar progressBar;
-    int A = 0;
+    int Counter = 0;
 
     void Start()
     {
@@ -23,14 +23,14 @@ public class Test : MonoBehaviour
         });
 
         progressBar.interactable = false;
-        progressBar.onCompletedEvent += Tesss;
+        progressBar.onCompletedEvent += OnProgressCompleted;
     }
 
     void Count()
     {
-        A++;
-        Debug.Log(A);
-        if (A == 10)
+        Counter++;
+        Debug.Log(Counter);
+        if (Counter == 10)
         {
             SingletonMono<CoroutineAssistant>.Instance.StopRepeatCoroutine(1);
             // Stops remaining repeats and destroys the host; a later Instance access makes a new
@@ -39,7 +39,7 @@ public class Test : MonoBehaviour
         }
     }
 
-    void Tesss()
+    void OnProgressCompleted()
     {
         Debug.Log("100%");
     }

@@ -130,7 +130,7 @@ public class JobTests : GameTest
     {
         const string item = "Canvas/BuffManager/ItemParent/BuffItem(Clone)";
         Start();
-        var buff = DataManager.Instance.GetData(3002);
+        var buff = DataManager.Instance.GetBuffData(3002);
         UIManager.Instance.AddBuff(buff);
         Run("wait 5.5");
         Assert.Equal(0.25f, Core.TmpProfit);

@@ -57,9 +57,9 @@ public class RuleTests : GameTest
         var task = data.GetTaskData(4004);
         Assert.Equal((RewardType.TmpBuff2, 0.25f, TaskType.ADPublicize, 1), (task.RewardType, task.RewardCount, task.Type, task.TaskCount));
         Assert.Equal(5, data.GetDailyTasks().Distinct().Count());
-        var buff = data.GetData(3004);
+        var buff = data.GetBuffData(3004);
         Assert.Equal((60, 50, 0f, "人气+50 持续60秒"), (buff.Time, buff.Popularity, buff.Income, buff.Des));
-        Assert.Equal(0.25f, data.GetData(3002).Income);
+        Assert.Equal(0.25f, data.GetBuffData(3002).Income);
         Assert.Equal(new[] { 0.5f, 0.08f, 0.05f }, data.LotteryList.Select(l => l.Probability));
         Assert.Equal(0.8f, data.GetNPCData(8003).BuyProbability);
         NoErrors();
@@ -231,17 +231,17 @@ public class RuleTests : GameTest
     public void Rule_BuffsExpireApartAndGiveBackWhatTheyAdded()
     {
         Start();
-        UIManager.Instance.AddBuff(DataManager.Instance.GetData(3002));
+        UIManager.Instance.AddBuff(DataManager.Instance.GetBuffData(3002));
         Run("wait 10");
-        UIManager.Instance.AddBuff(DataManager.Instance.GetData(3001));
-        UIManager.Instance.AddBuff(DataManager.Instance.GetData(3003));
+        UIManager.Instance.AddBuff(DataManager.Instance.GetBuffData(3001));
+        UIManager.Instance.AddBuff(DataManager.Instance.GetBuffData(3003));
         Assert.Equal((20, 0.25f, "40"), (Core.TmpPopularity, Core.TmpProfit, Label("Canvas/PopularityLabel")));
         Assert.Equal(2, Children("Canvas/BuffManager/ItemParent"));
         Run("wait 10.5");
         Assert.Equal((20, 0f, 1), (Core.TmpPopularity, Core.TmpProfit, Children("Canvas/BuffManager/ItemParent")));
         Run("wait 10");
         Assert.Equal((0, "20", 0), (Core.TmpPopularity, Label("Canvas/PopularityLabel"), Children("Canvas/BuffManager/ItemParent")));
-        UIManager.Instance.AddBuff(DataManager.Instance.GetData(3002));
+        UIManager.Instance.AddBuff(DataManager.Instance.GetBuffData(3002));
         Run("wait 0.5");
         Assert.Equal("00:19", Label("Canvas/BuffManager/ItemParent/BuffItem(Clone)/TimeLabel"));
         NoErrors();
