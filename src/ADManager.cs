@@ -45,12 +45,10 @@ public class ADManager : SingletonMono<ADManager>
 
         mRewardAD = new RewardVideoAd(RewardADID);
         mInterstitialAD = new UnifiedInterstitialAd(InterstitialADID);
-        InterstitialADListener mInterstitialAdListener = new InterstitialADListener();
-        mInterstitialAD.SetListener(mInterstitialAdListener);
+        mInterstitialAD.SetListener(new InterstitialADListener());
         mInterstitialAD.LoadAd();
 
-        RewardVideoADListener mAdListener = new RewardVideoADListener();
-        mRewardAD.SetListener(mAdListener);
+        mRewardAD.SetListener(new RewardVideoADListener());
         mRewardAD.LoadAd();
 
     }
@@ -77,8 +75,7 @@ public class ADManager : SingletonMono<ADManager>
     /// </summary>
     public void ReloadRewardAd()
     {
-        RewardVideoADListener mAdListener = new RewardVideoADListener();
-        mRewardAD.SetListener(mAdListener);
+        mRewardAD.SetListener(new RewardVideoADListener());
         mRewardAD.LoadAd();
     }
 
@@ -89,9 +86,9 @@ public class ADManager : SingletonMono<ADManager>
     public void ReloadInterstitialAD()
     {
         InterstitialADLoaded = false;
-        InterstitialADListener mInterstitialAdListener = new InterstitialADListener();
-        mInterstitialAdListener.SetCloseCallback(ReloadInterstitialAD);
-        mInterstitialAD.SetListener(mInterstitialAdListener);
+        InterstitialADListener listener = new InterstitialADListener();
+        listener.SetCloseCallback(ReloadInterstitialAD);
+        mInterstitialAD.SetListener(listener);
         mInterstitialAD.LoadAd();
     }
 
@@ -100,9 +97,9 @@ public class ADManager : SingletonMono<ADManager>
     /// </summary>
     public void CallInterstitialAD()
     {
-        InterstitialADListener mInterstitialAdListener = new InterstitialADListener();
-        mInterstitialAdListener.SetCloseCallback(ReloadInterstitialAD);
-        mInterstitialAD.SetListener(mInterstitialAdListener);
+        InterstitialADListener listener = new InterstitialADListener();
+        listener.SetCloseCallback(ReloadInterstitialAD);
+        mInterstitialAD.SetListener(listener);
         mInterstitialAD.Show();
     }
 
@@ -112,10 +109,10 @@ public class ADManager : SingletonMono<ADManager>
     /// <param name="callback"></param>
     public void CallRewardAD(Action callback)
     {
-        RewardVideoADListener mAdListener = new RewardVideoADListener();
-        mAdListener.SetRewardCallback(callback);
-        mAdListener.SetCloseCallback(ReloadRewardAD);
-        mRewardAD.SetListener(mAdListener);
+        RewardVideoADListener listener = new RewardVideoADListener();
+        listener.SetRewardCallback(callback);
+        listener.SetCloseCallback(ReloadRewardAD);
+        mRewardAD.SetListener(listener);
         mRewardAD.ShowAD();
     }
 
@@ -126,8 +123,7 @@ public class ADManager : SingletonMono<ADManager>
     private void ReloadRewardAD()
     {
         RewardADLoaded = false;
-        RewardVideoADListener mAdListener = new RewardVideoADListener();
-        mRewardAD.SetListener(mAdListener);
+        mRewardAD.SetListener(new RewardVideoADListener());
         mRewardAD.LoadAd();
     }
 

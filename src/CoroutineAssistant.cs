@@ -87,8 +87,7 @@ public class CoroutineAssistant : SingletonMono<CoroutineAssistant>
             return;
         }
 
-        Coroutine coroutine = StartCoroutine(_StartCoroutineRepeat(interval, func));
-        CoroutineList.Add(index, coroutine);
+        CoroutineList.Add(index, StartCoroutine(_StartCoroutineRepeat(interval, func)));
     }
 
     /// <summary>

@@ -157,10 +157,9 @@ public class DataManager : SingletonMono<DataManager>
             // Facility columns hold one value per level separated by '|', for example
             // "100|300|900" gives three unlock prices; all columns should have the same number of
             // levels.
-            string[] str0 = lineDatas[2].Split('|');
             // FacilityName and the other lists must be created by FacilityData's constructor,
             // since they are added to here.
-            facilityData.FacilityName.AddRange(str0);
+            facilityData.FacilityName.AddRange(lineDatas[2].Split('|'));
 
             string[] str1 = lineDatas[3].Split('|');
             for(int i = 0;i<str1.Length;i++)
@@ -198,8 +197,7 @@ public class DataManager : SingletonMono<DataManager>
                 facilityData.UnlockShelf.Add(int.Parse(str7[i]));
             }
 
-            string[] str8 = lineDatas[10].Split('|');
-            facilityData.Description.AddRange(str8);
+            facilityData.Description.AddRange(lineDatas[10].Split('|'));
 
             FacilityList.Add(facilityData);
         }
@@ -243,8 +241,7 @@ public class DataManager : SingletonMono<DataManager>
             // 4, 5 and 6 on '|', so a multi-level row needs one entry per level in each.
             if(achievement.Level>1)
             {
-                string[] strs = lineData[2].Split('|');
-                achievement.Name.AddRange(strs);
+                achievement.Name.AddRange(lineData[2].Split('|'));
             }
             else
                 achievement.Name.Add(lineData[2]);
@@ -273,8 +270,7 @@ public class DataManager : SingletonMono<DataManager>
 
             if (achievement.Level > 1)
             {
-                string[] strs = lineData[6].Split('|');
-                achievement.DesList.AddRange(strs);
+                achievement.DesList.AddRange(lineData[6].Split('|'));
             }
             else achievement.DesList.Add(lineData[6]);
 

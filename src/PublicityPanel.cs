@@ -37,8 +37,7 @@ public class PublicityPanel : MonoEnhanced
             UIManager.Instance.AddTipMessage("免费宣传效果只能存在一个!");
             return;
         }
-        var data = SingletonMono<DataManager>.Instance.GetBuffData(3001);
-        UIManager.Instance.AddBuff(data);
+        UIManager.Instance.AddBuff(SingletonMono<DataManager>.Instance.GetBuffData(3001));
         UIManager.Instance.AddTipMessage("宣传成功!");
         SingletonMono<GameCore>.Instance.UpgradeAchievement(AchievementType.PublicityCount, 1);
         SingletonMono<GameCore>.Instance.UpgradeTask(TaskType.PublicizeCount, 1);
@@ -84,8 +83,7 @@ public class PublicityPanel : MonoEnhanced
     private void OnADCallback()
     {
         // Boost 3004 ignores CoolingDown, so it stacks with the free one.
-        var data = SingletonMono<DataManager>.Instance.GetBuffData(3004);
-        UIManager.Instance.AddBuff(data);
+        UIManager.Instance.AddBuff(SingletonMono<DataManager>.Instance.GetBuffData(3004));
         UIManager.Instance.AddTipMessage("宣传成功!");
         SingletonMono<GameCore>.Instance.UpgradeTask(TaskType.ADPublicize, 1);
         Disable();

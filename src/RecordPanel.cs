@@ -52,8 +52,7 @@ public class RecordPanel : MonoEnhanced
             var count = SingletonMono<GameCore>.Instance.UnlockSnackItems.Count - SnackItems.Count;
             for (int i = 0; i < count; i++)
             {
-                var obj = Utils.CreateGameObject<RecordItem>(ItemPrefab, SnackItemParent);
-                SnackItems.Add(obj);
+                SnackItems.Add(Utils.CreateGameObject<RecordItem>(ItemPrefab, SnackItemParent));
             }
 
             // All icons are rebound, not just new ones, since an icon's index matches the unlock
@@ -70,8 +69,7 @@ public class RecordPanel : MonoEnhanced
             var count = SingletonMono<GameCore>.Instance.UnlockIcecreamItems.Count - IceItems.Count;
             for (int i = 0; i < count; i++)
             {
-                var obj = Utils.CreateGameObject<RecordItem>(ItemPrefab, IceCreamParent);
-                IceItems.Add(obj);
+                IceItems.Add(Utils.CreateGameObject<RecordItem>(ItemPrefab, IceCreamParent));
             }
 
             for (int i = 0; i < IceItems.Count; i++)
@@ -85,8 +83,7 @@ public class RecordPanel : MonoEnhanced
             var count = SingletonMono<GameCore>.Instance.UnlockToyItems.Count - ToyItems.Count;
             for (int i = 0; i < count; i++)
             {
-                var obj = Utils.CreateGameObject<RecordItem>(ItemPrefab, ToyItemParent);
-                ToyItems.Add(obj);
+                ToyItems.Add(Utils.CreateGameObject<RecordItem>(ItemPrefab, ToyItemParent));
             }
 
             for (int i = 0; i < ToyItems.Count; i++)

@@ -114,7 +114,7 @@ public class SausagePanel : MonoEnhanced
     {
         Count++;
         // Progress goes up in steps of 0.2 over the five ticks.
-        ProgressBar.value = (float)Count / (float)MaxCount;
+        ProgressBar.value = (float)Count / MaxCount;
         if (Count >= MaxCount)
         {
             RoastCount--;

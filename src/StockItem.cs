@@ -29,8 +29,7 @@ public class StockItem : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, 
     {
         // The copy is parented to the panel transform, which must carry a ShelfPanel for the drop
         // to work.
-        GameObject go = Utils.CreateGameObject(DragPrefab, DragParent, eventData.position);
-        DragObject = go.GetComponent<RectTransform>();
+        DragObject = Utils.CreateGameObject(DragPrefab, DragParent, eventData.position).GetComponent<RectTransform>();
         DragObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("Images/Item/" + mData.ItemID);
         DragObject.GetComponent<Image>().SetNativeSize();
     }

@@ -119,12 +119,10 @@ public class TaskItem : MonoBehaviour,ITaskUpdater
             case RewardType.TmpBuff1:
                 // The buff rewards take fixed buff records 3001 and 3002; RewardCount only feeds
                 // the reward text.
-                BuffData buff1 = SingletonMono<DataManager>.Instance.GetBuffData(3001);
-                UIManager.Instance.AddBuff(buff1);
+                UIManager.Instance.AddBuff(SingletonMono<DataManager>.Instance.GetBuffData(3001));
                 break;
             case RewardType.TmpBuff2:
-                BuffData buff2 = SingletonMono<DataManager>.Instance.GetBuffData(3002);
-                UIManager.Instance.AddBuff(buff2);
+                UIManager.Instance.AddBuff(SingletonMono<DataManager>.Instance.GetBuffData(3002));
                 break;
         }
         SingletonMono<GameCore>.Instance.UpdateTaskSave(saveData);
