@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The rules the jobs rest on.
+// The rules the features rest on.
 public class RuleTests : GameTest
 {
     [Fact]

@@ -6,11 +6,11 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 
-// One test a job (design.md, "Jobs"), each through the host's scene and start.
-public class JobTests : GameTest
+// One test a feature of the game, each through the host's scene and start.
+public class FeatureTests : GameTest
 {
     [Fact]
-    public void Job01_NewGameIsSeededAndAutosaved()
+    public void NewGameIsSeededAndAutosaved()
     {
         Start(0.5f);
         Assert.Equal("5.0K", Label("Canvas/MoneyLabel"));
@@ -33,7 +33,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_ContinueRestoresTheSaveAndPaysArcadeOfflineIncome()
+    public void ContinueRestoresTheSaveAndPaysArcadeOfflineIncome()
     {
         Start();
         Core.OnUpgradeFacility(new FacilityLevelInfo { ID = 2008, Level = 1 });
@@ -72,7 +72,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_SettingsSwitchMusicSoundAndNotchAndPersist()
+    public void SettingsSwitchMusicSoundAndNotchAndPersist()
     {
         Start();
         Run("click Canvas/SettingButton", "toggle Canvas/SettingPanel/MusicSwitch",
@@ -98,7 +98,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_PublicityFreeBoostCoolsDownAdBoostStacksInterstitialShows()
+    public void PublicityFreeBoostCoolsDownAdBoostStacksInterstitialShows()
     {
         Start();
         Run("click Canvas/PublicityButton", "click Canvas/PublicityPanel/NormalButton");
@@ -126,7 +126,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_BuffTimerStacksAndShowsItsDescriptionWhilePressed()
+    public void BuffTimerStacksAndShowsItsDescriptionWhilePressed()
     {
         const string item = "Canvas/BuffManager/ItemParent/BuffItem(Clone)";
         Start();
@@ -154,7 +154,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_TipBarShowsQueuedMessagesInTurnThenHides()
+    public void TipBarShowsQueuedMessagesInTurnThenHides()
     {
         Start();
         UIManager.Instance.AddTipMessage("甲");
@@ -179,7 +179,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_MessageBoxRunsItsCallbackOrGivesMoney()
+    public void MessageBoxRunsItsCallbackOrGivesMoney()
     {
         Start();
         Run("send Canvas/MessagePanel SetADMessage 支持一下", "click Canvas/MessagePanel/ADButton");
@@ -199,7 +199,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_LotteryPaidTenthDrawThenFreeDrawsWhenShortOfMoney()
+    public void LotteryPaidTenthDrawThenFreeDrawsWhenShortOfMoney()
     {
         Start();
         PlayerPrefs.SetInt("REWARD_COUNT", 10);
@@ -230,7 +230,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_CollectionListsUnlockedItemsAndShowsDetail()
+    public void CollectionListsUnlockedItemsAndShowsDetail()
     {
         Start();
         Run("click Canvas/RecordButton");
@@ -252,7 +252,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_ShelfUnlockDragPutAndTakeOff()
+    public void ShelfUnlockDragPutAndTakeOff()
     {
         const string grids = Shelf + "/Grids/ShelfGrid";
         Start();
@@ -290,7 +290,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_SellingTakesFromTheSlotAndAddsShelfIncome()
+    public void SellingTakesFromTheSlotAndAddsShelfIncome()
     {
         Start();
         Core.SnackGrids[1].ItemID = 1003;
@@ -313,7 +313,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_CollectingShelfIncomePaysAndCountsForTasks()
+    public void CollectingShelfIncomePaysAndCountsForTasks()
     {
         const string coin = "Canvas/FloatObjectParent/FloatObject(Clone)[4]";
         Start(1, 4001);
@@ -336,7 +336,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_SausageGrillRoastsSellsAndGrantsByAd()
+    public void SausageGrillRoastsSellsAndGrantsByAd()
     {
         const string grill = "Canvas/SausagePanel";
         Start();
@@ -364,7 +364,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_DailyTasksProgressPayAndRenew()
+    public void DailyTasksProgressPayAndRenew()
     {
         Start(1, 4002, 4004, 4005);
         Assert.Equal("奖励金钱:300", Label(Tasks + "/Reward"));
@@ -395,7 +395,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_AchievementProgressClaimAndLastLevel()
+    public void AchievementProgressClaimAndLastLevel()
     {
         const string row = "Canvas/TaskPanel/AchievementParent/AchievementItem(Clone)";
         Start();
@@ -423,7 +423,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_ArcadeEarnsEveryFiveSecondsUpToItsCapAndIsCollected()
+    public void ArcadeEarnsEveryFiveSecondsUpToItsCapAndIsCollected()
     {
         Start();
         Run("send GameCore OnUpgradeFacility {\"ID\":2008,\"Level\":1}", "send GameCore CalculateMinutesIncome", "wait 10");
@@ -444,7 +444,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_FacilityLevelsAndSkinsSetPopularityAndIncome()
+    public void FacilityLevelsAndSkinsSetPopularityAndIncome()
     {
         Start();
         Assert.False(Core.IsUnlockFacility(2004));
@@ -463,7 +463,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_AudioPlaysMusicLoopedAndEffectsByIndex()
+    public void AudioPlaysMusicLoopedAndEffectsByIndex()
     {
         Start();
         var bgm = Get<AudioSource>("Main Camera");
@@ -482,7 +482,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19_AdsRewardReloadBannerAndBannerExample()
+    public void AdsRewardReloadBannerAndBannerExample()
     {
         const string added = "addAdView(com.unity3d.player.UnityPlayer.currentActivity, android.view.View)";
         Start();
@@ -510,7 +510,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job20_HttpHelperGetsTextAndBytesAndPostsForms()
+    public void HttpHelperGetsTextAndBytesAndPostsForms()
     {
         using var server = new TestServer();
         string text = null, posted = null;
@@ -536,7 +536,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job21_TestSceneCoroutinesButtonAndProgressBar()
+    public void TestSceneCoroutinesButtonAndProgressBar()
     {
         Scenes.BuildTest();
         Engine.Frame();
@@ -553,7 +553,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job22_UtilitiesSpawnPlaceSizeAndCompare()
+    public void UtilitiesSpawnPlaceSizeAndCompare()
     {
         var parent = new GameObject("Parent");
         var prefab = new GameObject("Icon");
@@ -590,7 +590,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job23_ScrollViewExMakesItsRowsAndCleansThem()
+    public void ScrollViewExMakesItsRowsAndCleansThem()
     {
         var view = new GameObject("List");
         view.SetActive(false);
@@ -615,7 +615,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job24_ProtocolPanelOpensFromItsButton()
+    public void ProtocolPanelOpensFromItsButton()
     {
         Start();
         Assert.False(Find("Canvas/ProtocolPanel").activeSelf);
