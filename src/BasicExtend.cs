@@ -6,20 +6,20 @@ using UnityEngine;
 /// </summary>
 public static class BasicExtend
 {
-    public static bool ActiveState(this GameObject mObject)
+    public static bool ActiveState(this GameObject obj)
     {
-        return mObject.activeInHierarchy;
+        return obj.activeInHierarchy;
     }
 
-    public static void SetPosition(this GameObject mObject, Vector3 pos, bool isLocal = false)
+    public static void SetPosition(this GameObject obj, Vector3 pos, bool isLocal = false)
     {
         if (isLocal)
         {
-            mObject.transform.localPosition = pos;
+            obj.transform.localPosition = pos;
         }
         else
         {
-            mObject.transform.position = pos;
+            obj.transform.position = pos;
         }
     }
 
@@ -94,9 +94,9 @@ public static class BasicExtend
         }
     }
 
-    public static void SetRotation(this GameObject mObject, Quaternion rota)
+    public static void SetRotation(this GameObject obj, Quaternion rota)
     {
-        mObject.transform.localRotation = rota;
+        obj.transform.localRotation = rota;
     }
 
     /// <summary>

@@ -161,40 +161,40 @@ public class DataManager : SingletonMono<DataManager>
             // since they are added to here.
             facilityData.FacilityName.AddRange(lineDatas[2].Split('|'));
 
-            string[] str1 = lineDatas[3].Split('|');
-            for(int i = 0;i<str1.Length;i++)
+            string[] unlockPrices = lineDatas[3].Split('|');
+            for(int i = 0;i<unlockPrices.Length;i++)
             {
-                facilityData.UnlockPrice.Add(int.Parse(str1[i]));
+                facilityData.UnlockPrice.Add(int.Parse(unlockPrices[i]));
             }
-            string[] str2 = lineDatas[4].Split('|');
-            for (int i = 0; i < str2.Length; i++)
+            string[] addPopularities = lineDatas[4].Split('|');
+            for (int i = 0; i < addPopularities.Length; i++)
             {
-                facilityData.AddPopularity.Add(int.Parse(str2[i]));
+                facilityData.AddPopularity.Add(int.Parse(addPopularities[i]));
             }
-            string[] str3 = lineDatas[5].Split('|');
-            for (int i = 0; i < str3.Length; i++)
+            string[] popularityRequires = lineDatas[5].Split('|');
+            for (int i = 0; i < popularityRequires.Length; i++)
             {
-                facilityData.PopularityRequires.Add(int.Parse(str3[i]));
+                facilityData.PopularityRequires.Add(int.Parse(popularityRequires[i]));
             }
-            string[] str4 = lineDatas[6].Split('|');
-            for (int i = 0; i < str4.Length; i++)
+            string[] additionalProfits = lineDatas[6].Split('|');
+            for (int i = 0; i < additionalProfits.Length; i++)
             {
-                facilityData.AdditionalProfit.Add(int.Parse(str4[i]));
+                facilityData.AdditionalProfit.Add(int.Parse(additionalProfits[i]));
             }
-            string[] str5 = lineDatas[7].Split('|');
-            for (int i = 0; i < str5.Length; i++)
+            string[] profitIncomes = lineDatas[7].Split('|');
+            for (int i = 0; i < profitIncomes.Length; i++)
             {
-                facilityData.ProfitIncome.Add(float.Parse(str5[i], CultureInfo.InvariantCulture));
+                facilityData.ProfitIncome.Add(float.Parse(profitIncomes[i], CultureInfo.InvariantCulture));
             }
-            string[] str6 = lineDatas[8].Split('|');
-            for (int i = 0; i < str6.Length; i++)
+            string[] profitMaxes = lineDatas[8].Split('|');
+            for (int i = 0; i < profitMaxes.Length; i++)
             {
-                facilityData.ProfitMax.Add(int.Parse(str6[i]));
+                facilityData.ProfitMax.Add(int.Parse(profitMaxes[i]));
             }
-            string[] str7 = lineDatas[9].Split('|');
-            for (int i = 0; i < str7.Length; i++)
+            string[] unlockShelves = lineDatas[9].Split('|');
+            for (int i = 0; i < unlockShelves.Length; i++)
             {
-                facilityData.UnlockShelf.Add(int.Parse(str7[i]));
+                facilityData.UnlockShelf.Add(int.Parse(unlockShelves[i]));
             }
 
             facilityData.Description.AddRange(lineDatas[10].Split('|'));

@@ -37,24 +37,24 @@ public class FloatObjectParent : MonoBehaviour
         // least six parents must be set.
         for (int id = 2001; id <= 2005; id++)
         {
-            FloatObject mObj = Utils.CreateGameObject<FloatObject>(FloatObjPrefab, transform, Vector3.zero);
+            FloatObject floatObject = Utils.CreateGameObject<FloatObject>(FloatObjPrefab, transform, Vector3.zero);
             // Converts the shelf's world position to screen space because the pickup lives on a UI
             // canvas.
-            mObj.GetComponent<RectTransform>().position = RectTransformUtility.WorldToScreenPoint(Camera.main, FloatParents[id-2001].position);
-            FloatObjects.Add(id, mObj);
+            floatObject.GetComponent<RectTransform>().position = RectTransformUtility.WorldToScreenPoint(Camera.main, FloatParents[id-2001].position);
+            FloatObjects.Add(id, floatObject);
             // SetID has to run before Data is read into the list below.
-            mObj.SetID(id, this);
-            mObj.gameObject.Hide();
+            floatObject.SetID(id, this);
+            floatObject.gameObject.Hide();
             // Keeps a reference rather than a copy, so the list follows each pickup's live total.
-            ShelfMoney.Add(mObj.Data);
+            ShelfMoney.Add(floatObject.Data);
         }
 
-        FloatObject mObj2 = Utils.CreateGameObject<FloatObject>(FloatObjPrefab, transform, Vector3.zero);
-        mObj2.GetComponent<RectTransform>().position = RectTransformUtility.WorldToScreenPoint(Camera.main, FloatParents[5].position);
-        FloatObjects.Add(2009, mObj2);
-        mObj2.SetID(2009, this);
-        mObj2.gameObject.Hide();
-        ShelfMoney.Add(mObj2.Data);
+        FloatObject grillObject = Utils.CreateGameObject<FloatObject>(FloatObjPrefab, transform, Vector3.zero);
+        grillObject.GetComponent<RectTransform>().position = RectTransformUtility.WorldToScreenPoint(Camera.main, FloatParents[5].position);
+        FloatObjects.Add(2009, grillObject);
+        grillObject.SetID(2009, this);
+        grillObject.gameObject.Hide();
+        ShelfMoney.Add(grillObject.Data);
     }
 
     /// <summary>
@@ -84,9 +84,9 @@ public class FloatObjectParent : MonoBehaviour
 
     public void CreateFloatIcon(int itemID, Vector2 pos)
     {
-        FloatIcon mIcon = Utils.CreateGameObject<FloatIcon>(FloatIconPrefab, transform, Vector3.zero);
-        mIcon.GetComponent<RectTransform>().position = pos;
-        mIcon.SetID(itemID);
+        FloatIcon icon = Utils.CreateGameObject<FloatIcon>(FloatIconPrefab, transform, Vector3.zero);
+        icon.GetComponent<RectTransform>().position = pos;
+        icon.SetID(itemID);
     }
 
     /// <summary>

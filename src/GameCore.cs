@@ -192,40 +192,40 @@ public class GameCore : SingletonMono<GameCore>
             // the rest start locked with Status 0.
             for (int i = 0; i < 12; i++)
             {
-                ShelfGridData gdata = new ShelfGridData();
-                gdata.ItemCount = 0;
-                gdata.Status = i < 4 ? 1 : 0;
-                gdata.ItemID = 0;
-                gdata.GridIndex = i;
-                SnackGrids.Add(gdata);
+                ShelfGridData snackGrid = new ShelfGridData();
+                snackGrid.ItemCount = 0;
+                snackGrid.Status = i < 4 ? 1 : 0;
+                snackGrid.ItemID = 0;
+                snackGrid.GridIndex = i;
+                SnackGrids.Add(snackGrid);
 
-                ShelfGridData gdata1 = new ShelfGridData();
-                gdata1.ItemCount = 0;
-                gdata1.Status = i < 4 ? 1 : 0;
-                gdata1.ItemID = 0;
-                gdata1.GridIndex = i;
-                ToyGrids.Add(gdata1);
+                ShelfGridData toyGrid = new ShelfGridData();
+                toyGrid.ItemCount = 0;
+                toyGrid.Status = i < 4 ? 1 : 0;
+                toyGrid.ItemID = 0;
+                toyGrid.GridIndex = i;
+                ToyGrids.Add(toyGrid);
 
-                ShelfGridData gdata2 = new ShelfGridData();
-                gdata2.ItemCount = 0;
-                gdata2.Status = i < 4 ? 1 : 0;
-                gdata2.ItemID = 0;
-                gdata2.GridIndex = i;
-                IcecreamGrids.Add(gdata2);
+                ShelfGridData icecreamGrid = new ShelfGridData();
+                icecreamGrid.ItemCount = 0;
+                icecreamGrid.Status = i < 4 ? 1 : 0;
+                icecreamGrid.ItemID = 0;
+                icecreamGrid.GridIndex = i;
+                IcecreamGrids.Add(icecreamGrid);
 
-                ShelfGridData gdata4 = new ShelfGridData();
-                gdata4.ItemCount = 0;
-                gdata4.Status = i < 4 ? 1 : 0;
-                gdata4.ItemID = 0;
-                gdata4.GridIndex = i;
-                SnackGrids2.Add(gdata4);
+                ShelfGridData snackGrid2 = new ShelfGridData();
+                snackGrid2.ItemCount = 0;
+                snackGrid2.Status = i < 4 ? 1 : 0;
+                snackGrid2.ItemID = 0;
+                snackGrid2.GridIndex = i;
+                SnackGrids2.Add(snackGrid2);
 
-                ShelfGridData gdata5 = new ShelfGridData();
-                gdata5.ItemCount = 0;
-                gdata5.Status = i < 4 ? 1 : 0;
-                gdata5.ItemID = 0;
-                gdata5.GridIndex = i;
-                ToyGrids2.Add(gdata5);
+                ShelfGridData toyGrid2 = new ShelfGridData();
+                toyGrid2.ItemCount = 0;
+                toyGrid2.Status = i < 4 ? 1 : 0;
+                toyGrid2.ItemID = 0;
+                toyGrid2.GridIndex = i;
+                ToyGrids2.Add(toyGrid2);
             }
 
             // Each achievement gets one record, starting at level 1 with zero progress.
@@ -378,8 +378,8 @@ public class GameCore : SingletonMono<GameCore>
             FacilityLevelInfo info = GetFacilityLevelInfo(i);
             if (info.Level > 0)
             {
-                FacilityData data2 = DataManager.Instance.GetFacilityData(info.ID);
-                Popularity += data2.AddPopularity[info.Level - 1];
+                FacilityData data = DataManager.Instance.GetFacilityData(info.ID);
+                Popularity += data.AddPopularity[info.Level - 1];
             }
         }
         UIManager.Instance.RefreshPopularity();
